@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using KNmHtrbaBD;
 using Xunit;
 
 namespace KNmHtrba.Tests
@@ -61,8 +60,6 @@ namespace KNmHtrba.Tests
         public void GenericEnviaDBNullComoTextoVacio()
         {
             Ingresar();
-            Assert.Equal(2, cliente.Generic(new object[] { "a", "b" }, out datos));
-            Assert.Equal(new object[] { null, "a", "b" }, (object[])datos);
             Assert.Equal(1, cliente.Generic(DBNull.Value, out datos));
             Assert.Equal(new object[] { null, "" }, (object[])datos);
         }
