@@ -23,7 +23,7 @@ namespace KNmHtrbaWCF
             g_usuario = usuario;
             g_clave = clave;
             ServiceHost host = new ServiceHost(typeof(KNmHtrbaWCF));
-            host.AddServiceEndpoint(typeof(IKNmHtrbaWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KNmHtrbaWCF");
+            host.AddServiceEndpoint(typeof(IKNmHtrbaWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/KNmHtrbaWCF");
             host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
             host.Open();
             return host;

@@ -9,7 +9,7 @@ namespace KactusDiscovery
         public ServiceWrapper(string valueA, string valueB)
         {
             string servicio = typeof(T).Name.Substring(1);
-            ChannelFactory<T> fabrica = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + servicio));
+            ChannelFactory<T> fabrica = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + servicio));
             Channel = fabrica.CreateChannel();
         }
     }
