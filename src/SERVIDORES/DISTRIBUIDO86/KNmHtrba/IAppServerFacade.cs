@@ -7,7 +7,7 @@ namespace KNmHtrbaBD
     [Guid("CF6413A4-2D05-40E7-AD6E-0FD57D23B8ED")]
     public interface IAppServerFacade
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
