@@ -107,7 +107,7 @@ namespace KNmHtrbaBD
             }
             catch (TimeoutException exTime)
             {
-                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + MensajeInactividad);
             }
             catch (Exception exGen)
             {
@@ -132,7 +132,7 @@ namespace KNmHtrbaBD
             }
             catch (TimeoutException exTime)
             {
-                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + MensajeInactividad);
             }
             catch (Exception exGen)
             {
@@ -158,7 +158,7 @@ namespace KNmHtrbaBD
             }
             catch (TimeoutException exTime)
             {
-                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + MensajeInactividad);
             }
             catch (Exception exGen)
             {
@@ -184,7 +184,7 @@ namespace KNmHtrbaBD
             }
             catch (TimeoutException exTime)
             {
-                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + MensajeInactividad);
             }
             catch (Exception exGen)
             {
@@ -208,7 +208,7 @@ namespace KNmHtrbaBD
             }
             catch (TimeoutException exTime)
             {
-                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + MensajeInactividad);
             }
             catch (Exception exGen)
             {
@@ -217,7 +217,7 @@ namespace KNmHtrbaBD
 
         }
 
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
@@ -269,11 +269,11 @@ namespace KNmHtrbaBD
             }
             catch (CommunicationException exComm)
             {
-                throw new System.Runtime.InteropServices.COMException(exComm.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(exComm.GetType().FullName + MensajeInactividad);
             }
             catch (TimeoutException exTime)
             {
-                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + MensajeInactividad);
             }
             catch (Exception exGen)
             {
@@ -294,11 +294,11 @@ namespace KNmHtrbaBD
             }
             catch (CommunicationException exComm)
             {
-                throw new System.Runtime.InteropServices.COMException(exComm.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(exComm.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException exTime)
             {
-                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception exGen)
             {
@@ -319,11 +319,11 @@ namespace KNmHtrbaBD
             }
             catch (CommunicationException exComm)
             {
-                throw new System.Runtime.InteropServices.COMException(exComm.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(exComm.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException exTime)
             {
-                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception exGen)
             {
@@ -346,11 +346,11 @@ namespace KNmHtrbaBD
             }
             catch (CommunicationException exComm)
             {
-                throw new System.Runtime.InteropServices.COMException(exComm.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(exComm.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException exTime)
             {
-                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception exGen)
             {
@@ -372,11 +372,11 @@ namespace KNmHtrbaBD
             }
             catch (CommunicationException exComm)
             {
-                throw new System.Runtime.InteropServices.COMException(exComm.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(exComm.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException exTime)
             {
-                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception exGen)
             {
@@ -398,11 +398,11 @@ namespace KNmHtrbaBD
             }
             catch (CommunicationException exComm)
             {
-                throw new System.Runtime.InteropServices.COMException(exComm.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(exComm.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException exTime)
             {
-                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(exTime.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception exGen)
             {
