@@ -413,8 +413,6 @@ namespace KNmHtrbaBD
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
             object[] tmpDataIn; object[] tmpDataOut; int intRetVal;
-            object[] tmpDataIn2; object[] tmpDataOut2; int intRetVal2;
-            object[] tmpDataIn3; object[] tmpDataOut3; int intRetVal3;
 
             try
             {
@@ -430,18 +428,18 @@ namespace KNmHtrbaBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                tmpDataIn2 = (object[])pDataIN;
-                intRetVal2 = com.EjecutarSQL(tmpDataIn2, out tmpDataOut2, out pStError);
-                pDataOUT = tmpDataOut2;
-                return intRetVal2;
+                tmpDataIn = (object[])pDataIN;
+                intRetVal = com.EjecutarSQL(tmpDataIn, out tmpDataOut, out pStError);
+                pDataOUT = tmpDataOut;
+                return intRetVal;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                tmpDataIn3 = (object[])pDataIN;
-                intRetVal3 = com.EjecutarSQL(tmpDataIn3, out tmpDataOut3, out pStError);
-                pDataOUT = tmpDataOut3;
-                return intRetVal3;
+                tmpDataIn = (object[])pDataIN;
+                intRetVal = com.EjecutarSQL(tmpDataIn, out tmpDataOut, out pStError);
+                pDataOUT = tmpDataOut;
+                return intRetVal;
             }
             catch (Exception exGen)
             {
@@ -476,7 +474,7 @@ namespace KNmHtrbaBD
                 }
                 else
                 {
-                    ((ICommunicationObject)(IClientChannel)com).Close();
+                    ((IClientChannel)com).Close();
                 }
             }
         }
